@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using RevitServices.Persistence;
 using System.Collections.Generic;
 using System.Linq;
-using WelroRel;
 using Xunit;
 
 namespace WelroRel.Tests
