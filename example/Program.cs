@@ -20,15 +20,10 @@ namespace WelroRel.Example
 
             List<ROCOElementInfo> roco = ROCOSelection.ROCOElementsByParameter();
             Console.WriteLine("ROCOElementsByParameter");
-            foreach (ROCOElementInfo e in roco)
-                PrintElement(e.Id, e.Name, e.FamilyName, e.ROCOParameters);
+            Print(roco);
 
             Dictionary<string, object> logicals = ROCOSelection.Logicals(roco, rocoParameter);
-            PrintPorts(typeof(ROCOSelection), "Logicals", logicals, output =>
-            {
-                foreach (ROCOElementInfo e in (List<ROCOElementInfo>)output)
-                    PrintElement(e.Id, e.Name, e.FamilyName, e.ROCOParameters);
-            });
+            PrintPorts(typeof(ROCOSelection), "Logicals", logicals, output => Print((List<ROCOElementInfo>)output));
 
             Dictionary<string, object> conform = ROCOSelection.ConformTypeAndParameter((List<ROCOElementInfo>)logicals["Logical"], rocoParameter);
             PrintPorts(typeof(ROCOSelection), "ConformTypeAndParameter", conform, output =>
@@ -44,14 +39,9 @@ namespace WelroRel.Example
 
             List<SelmelioElementInfo> selmelio = SelmelioSelection.SelmelioElementsByParameter();
             Console.WriteLine("SelmelioElementsByParameter");
-            foreach (SelmelioElementInfo e in selmelio)
-                PrintElement(e.Id, e.Name, e.FamilyName, e.OwvParameters);
+            Print(selmelio);
 
-            PrintPorts(typeof(SelmelioSelection), "Logicals", SelmelioSelection.Logicals(selmelio, selmelioParameter), output =>
-            {
-                foreach (SelmelioElementInfo e in (List<SelmelioElementInfo>)output)
-                    PrintElement(e.Id, e.Name, e.FamilyName, e.OwvParameters);
-            });
+            PrintPorts(typeof(SelmelioSelection), "Logicals", SelmelioSelection.Logicals(selmelio, selmelioParameter), output => Print((List<SelmelioElementInfo>)output));
         }
 
         // One element a line: view name|element id|element name|Name=Value;Name=Value. A name with
@@ -76,6 +66,18 @@ namespace WelroRel.Example
             }
             doc.ActiveView = doc.Views[0];
             return doc;
+        }
+
+        static void Print(List<ROCOElementInfo> elements)
+        {
+            foreach (ROCOElementInfo e in elements)
+                PrintElement(e.Id, e.Name, e.FamilyName, e.ROCOParameters);
+        }
+
+        static void Print(List<SelmelioElementInfo> elements)
+        {
+            foreach (SelmelioElementInfo e in elements)
+                PrintElement(e.Id, e.Name, e.FamilyName, e.OwvParameters);
         }
 
         static void PrintElement(ElementId id, string name, string familyName, Dictionary<string, string> parameters)
