@@ -132,16 +132,14 @@ namespace WelroRel
                         }
                         else
                         {
-                            // For each key in this element’s dictionary, warn if missing from reference
-                            foreach (var elementParameter in info.ROCOParameters)
+                            // For each key in this element’s dictionary or in the reference, warn if
+                            // the other one lacks it: reference {A,B} against {A} reports B, and
+                            // reference {A} against {A,C} reports C.
+                            foreach (var elementParameter in info.ROCOParameters.Keys.Union(referenceKeys))
                             {
-                                // This check runs one way only: keys present on the reference but
-                                // missing from a later element are not reported. For example,
-                                // reference {A,B} against element {A} is reported as Conform,
-                                // while reference {A} against {A,C} reports C.
-                                if (!referenceKeys.Contains(elementParameter.Key))
+                                if (!referenceKeys.Contains(elementParameter) || !info.ROCOParameters.ContainsKey(elementParameter))
                                 {
-                                    string warning = $"Non Conform for {elementParameter.Key}";
+                                    string warning = $"Non Conform for {elementParameter}";
                                     // Each missing key is reported once per group, however many
                                     // elements lack it.
                                     if (!ConformityList.Contains(warning))

@@ -74,7 +74,7 @@ namespace WelroRel.Tests
         }
 
         [Fact]
-        public void ConformTypeAndParameterGroupsByValueAndNameAndReportsExtraKeys()
+        public void ConformTypeAndParameterGroupsByValueAndNameAndReportsExtraAndMissingKeys()
         {
             var logical = (List<ROCOElementInfo>)ROCOSelection.Logicals(ROCOSelection.ROCOElementsByParameter(), "ROCO_Type")["Logical"];
 
@@ -85,9 +85,9 @@ namespace WelroRel.Tests
             Assert.Equal(new[] { "Wall A", "Wall B" }, structure["T1"].Keys);
             Assert.Equal(Ids(5, 6), structure["T1"]["Wall B"].Select(i => i.Id));
             Assert.Equal(Ids(7), structure["T2"]["Door"].Select(i => i.Id));
-            // Wall A is T1's reference: ROCO_Extra is reported once, its own ROCO_Num missing on Wall B is not.
+            // Wall A is T1's reference: ROCO_Extra, extra on Wall B, and ROCO_Num, missing there, are reported once.
             var conformity = (Dictionary<string, List<string>>)result["Conformity"];
-            Assert.Equal(new[] { "Non Conform for ROCO_Extra" }, conformity["T1"]);
+            Assert.Equal(new[] { "Non Conform for ROCO_Extra", "Non Conform for ROCO_Num" }, conformity["T1"]);
             Assert.Equal(new[] { "Conform" }, conformity["T2"]);
         }
 
