@@ -37,7 +37,7 @@ namespace WelroRel
         public static Dictionary<string, object> Logicals(List<ROCOElementInfo> ROCOElements, string ParameterName)
         {
             List<ROCOElementInfo> logicalROCOParameterBased = new List<ROCOElementInfo>();
-            List<ROCOElementInfo> revitDBelementInfoNonLogicalGuid = new List<ROCOElementInfo>();
+            List<ROCOElementInfo> revitDBelementInfoNonLogical = new List<ROCOElementInfo>();
 
             foreach (ROCOElementInfo e in ROCOElements) // Directly iterate over Elements
             {
@@ -47,7 +47,7 @@ namespace WelroRel
                     string ROCOValue = e.ROCOParameters[ParameterName];
                     if (ROCOValue == null || ROCOValue == "") // Check for null or empty
                     {
-                        revitDBelementInfoNonLogicalGuid.Add(e);
+                        revitDBelementInfoNonLogical.Add(e);
                     }
                     else
                     {
@@ -56,14 +56,14 @@ namespace WelroRel
                 }
                 else
                 {
-                    revitDBelementInfoNonLogicalGuid.Add(e);
+                    revitDBelementInfoNonLogical.Add(e);
                 }
             }
 
             var result = new Dictionary<string, object>
             {
                 { "Logical", logicalROCOParameterBased },
-                { "Non Logical", revitDBelementInfoNonLogicalGuid }
+                { "Non Logical", revitDBelementInfoNonLogical }
             };
 
             return result;

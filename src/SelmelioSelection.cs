@@ -35,7 +35,7 @@ namespace WelroRel
         public static Dictionary<string, object> Logicals(List<SelmelioElementInfo> SelmelioElements, string ParameterName)
         {
             List<SelmelioElementInfo> logicalSDEVOWVParameterBased = new List<SelmelioElementInfo>();
-            List<SelmelioElementInfo> revitDBelementInfoNonLogicalGuid = new List<SelmelioElementInfo>();
+            List<SelmelioElementInfo> revitDBelementInfoNonLogical = new List<SelmelioElementInfo>();
 
             foreach (SelmelioElementInfo e in SelmelioElements) // Directly iterate over Elements
             {
@@ -45,7 +45,7 @@ namespace WelroRel
                     string sdevValue = e.OwvParameters[ParameterName];
                     if (sdevValue == null || sdevValue == "") // Check for null or empty
                     {
-                        revitDBelementInfoNonLogicalGuid.Add(e);
+                        revitDBelementInfoNonLogical.Add(e);
                     }
                     else
                     {
@@ -54,14 +54,14 @@ namespace WelroRel
                 }
                 else
                 {
-                    revitDBelementInfoNonLogicalGuid.Add(e);
+                    revitDBelementInfoNonLogical.Add(e);
                 }
             }
 
             var result = new Dictionary<string, object>
             {
                 { "Logical", logicalSDEVOWVParameterBased },
-                { "Non Logical", revitDBelementInfoNonLogicalGuid }
+                { "Non Logical", revitDBelementInfoNonLogical }
             };
 
             return result;
