@@ -7,7 +7,7 @@ namespace WelroRel
     public class SelmelioElementInfo
     {
         private ElementId _id; // Store ElementId
-        private Element _e;
+        private Element _revitDBElement;
         private string _name;
         private string _familyName;
         // Dictionary to store OWV parameters
@@ -19,7 +19,7 @@ namespace WelroRel
         public SelmelioElementInfo(ElementId id, string name, Parameter p, Element e)
         {
             _id = id;
-            _e = e;
+            _revitDBElement = e;
             _name = name;
             _familyName = p.AsValueString();
 
@@ -36,7 +36,7 @@ namespace WelroRel
         public string Name { get { return _name; } }
 
         public string FamilyName { get { return _familyName; } }
-        public Element element { get { return _e; } }
+        public Element element { get { return _revitDBElement; } }
         public Dictionary<string, string> OwvParameters { get { return _owvParameters; } }
         /// <summary>
         /// Keeps the first parameter found for each name, so a later parameter with the same name
